@@ -485,6 +485,6 @@ public class BodyController : MonoBehaviour {
             }
         }
 
-        var output = JsonReader.Deserialize<Dictionary<string, float[]>[]>(str);
+        var output = JsonReader.Deserialize<ReplayData[]>(str);
     }
 }
