@@ -32,7 +32,6 @@ public class GameTests : SceneTest {
 
     void Land() {
         FramesUntil(() => sceneManager.status == SceneManager.Status.Result);
-        Engine.Frame();
     }
 
     [Fact]

@@ -26,7 +26,8 @@ namespace UnityEngine {
                 return;
             }
             float deltaTime = Time.deltaTime;
-            Vector3 force = gravity * mass + (constantForce ? transform.rotation * constantForce.relativeForce : Vector3.zero);
+            ConstantForce push = constantForce;
+            Vector3 force = gravity * mass + (push ? transform.rotation * push.relativeForce : Vector3.zero);
             HingeJoint hinge = hingeJoint;
             if (hinge) {
                 hinge.pivot ??= transform.position + transform.rotation * hinge.anchor;
