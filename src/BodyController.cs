@@ -366,6 +366,9 @@ public class BodyController : MonoBehaviour {
 
     //手離し処理
     void ReleaseHandCore(){
+        // The request is met; a later pass through the band must not release again.
+        isReleaseHand = false;
+
         if (rigidbody.hingeJoint){
             Destroy(rigidbody.hingeJoint);
         }

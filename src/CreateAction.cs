@@ -64,6 +64,11 @@ public class CreateAction : MonoBehaviour {
 
     //Update
     void Update () {
+        // Fewer than two valid entries leave nothing to turn between.
+        if (actionCount < 2){
+            return;
+        }
+
         //回転
         int beforeFrontY = (int)actionList[actionCounter].y - 1;
         int beforeFrontZ = (int)actionList[actionCounter].z - 1;

@@ -41,9 +41,9 @@ public class ResultManager : MonoBehaviour {
 
 			// Matches the pattern as a run of consecutive distinct states. The first and last
 			// pattern states are often the same, so a 5-entry pattern covers a full turn. On a
-			// mismatch the counter resets to 0 without checking the current state against the
-			// first entry. After a full match it also resets, so a shared end state cannot start
-			// the next match.
+			// mismatch the counter starts over, at the current state if it matches the first
+			// entry. After a full match it resets to 0, so a shared end state cannot start the
+			// next match.
 			foreach ( DiceState checkState in  checkList) {
 				DiceState state = stateList[cnt];
 				if( ((checkState.y_side == state.y_side) && (checkState.z_side == state.z_side)) ){
@@ -58,6 +58,10 @@ public class ResultManager : MonoBehaviour {
 					}
 				}else{
 					cnt = 0;
+					// The breaking state may itself begin a new match.
+					if( (stateList[0].y_side == checkState.y_side) && (stateList[0].z_side == checkState.z_side) ){
+						cnt++;
+					}
 				}
 			}
 			
@@ -276,19 +280,6 @@ public class ResultManager : MonoBehaviour {
 			actionList.Add(action);
 		}
 		
-		{
-			Action action = new Action();
-			action.name = "MIZUHA";
-			action.score = 1000;
-			state = new List<DiceState>();
-			state.Add (new DiceState{ y_side = 4 ,z_side = 1} );
-			state.Add (new DiceState{ y_side = 5 ,z_side = 1} );
-			state.Add (new DiceState{ y_side = 3 ,z_side = 1} );
-			state.Add (new DiceState{ y_side = 2 ,z_side = 1} );
-			state.Add (new DiceState{ y_side = 4 ,z_side = 1} );
-			action.stateList = state;
-			actionList.Add(action);
-		}
 		{
 			Action action = new Action();
 			action.name = "MIZUHA";

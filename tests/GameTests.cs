@@ -59,6 +59,12 @@ public class GameTests : SceneTest {
         Assert.Contains("Label (176, 463, 298, 39) textureFailed", Engine.Drawn);
         Assert.True(ResultManager.score > 5);
         Assert.Equal(5, ResultManager.hiScore);
+
+        // Passing the bar's band again after landing lets nothing go a second time.
+        log.GetStringBuilder().Clear();
+        cube.position = new Vector3(0, 1.8f, -0.5f);
+        Engine.Frame();
+        Assert.DoesNotContain("plays flyClip", log.ToString());
     }
 
     [Fact]

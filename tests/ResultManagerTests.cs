@@ -6,7 +6,10 @@ using Xunit;
 
 public class ResultManagerTests : SceneTest {
     static BodyController.ReplayData Frame(float degreesAboutX, bool isGyroControll) {
-        Quaternion rotation = Quaternion.AngleAxis(degreesAboutX, new Vector3(1, 0, 0));
+        return Frame(Quaternion.AngleAxis(degreesAboutX, new Vector3(1, 0, 0)), isGyroControll);
+    }
+
+    static BodyController.ReplayData Frame(Quaternion rotation, bool isGyroControll) {
         return new BodyController.ReplayData {
             isGyroControll = isGyroControll,
             position = new float[3],
@@ -28,6 +31,11 @@ public class ResultManagerTests : SceneTest {
         Assert.Equal(90 + 89 + 90 + 89 + 500, ResultManager.score);
         Assert.Equal("TOROKA", ResultManager.frameScoreList[4].actionList.Single().name);
 
+        // Face 4 up and face 1 forward, turned about z through faces 5, 3 and 2: MIZUHA, once.
+        Quaternion faceFourUp = Quaternion.AngleAxis(-90, new Vector3(1, 0, 0));
+        ResultManager.CalcScore(quarterTurns.Select(degrees => Frame(Quaternion.AngleAxis(degrees, new Vector3(0, 0, 1)) * faceFourUp, true)).ToList());
+        Assert.Equal("MIZUHA", ResultManager.frameScoreList[4].actionList.Single().name);
+
         ResultManager.CalcScore(quarterTurns.Select(degrees => Frame(degrees, false)).ToList());
         Assert.Equal(0, ResultManager.score);
     }
@@ -43,6 +51,12 @@ public class ResultManagerTests : SceneTest {
         };
 
         Assert.Equal(new[] { 7 }, toroka.CheckActionFrame(states));
+
+        // The state that breaks a match can begin the next one.
+        states = new List<ResultManager.DiceState> {
+            State(0, 1, 3), State(1, 3, 6), State(2, 1, 3), State(3, 3, 6), State(4, 6, 4), State(5, 4, 1), State(6, 1, 3),
+        };
+        Assert.Equal(new[] { 6 }, toroka.CheckActionFrame(states));
     }
 
     [Fact]

@@ -19,6 +19,11 @@ public class ScreenTests : SceneTest {
         float toAfter = Quaternion.Angle(cube.rotation, after);
         Assert.True(fromBefore > 1 && toAfter > 1);
         Assert.Equal(Quaternion.Angle(before, after), fromBefore + toAfter, 1);
+
+        // The default list, all zero, has nothing to turn between.
+        new GameObject("Default").AddComponent<CreateAction>();
+        Run("wait 0.1");
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]
