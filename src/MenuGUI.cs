@@ -69,7 +69,7 @@ public class MenuGUI : MonoBehaviour {
 
 	void OnGUI(){
 
-		ShowHightScore();
+		ShowHighScore();
 
 		SceneManager.Status status = sceneManager.status;
 
@@ -168,7 +168,7 @@ public class MenuGUI : MonoBehaviour {
 		}
 	}
 
-	void ShowHightScore(){
+	void ShowHighScore(){
 		string str = "HI-SCORE:" + ResultManager.hiScore.ToString();
 		GUI.Label ( new Rect( 22, 23, 500, 80 ),str, textStyleWhite );
 	}
@@ -204,7 +204,7 @@ public class MenuGUI : MonoBehaviour {
 
 		for(int i=0; i<frameNum; i++ ){
 			// ART is the sum of the per-frame rotation scores, and TEC is the sum of the matched
-			// action scores. The labels take their values from the swapped-looking variable names.
+			// action scores.
 			foreach( ResultManager.Action action in ResultManager.frameScoreList[i].actionList ){
 				actionScore += action.score;
 			}
@@ -214,12 +214,12 @@ public class MenuGUI : MonoBehaviour {
 		allScore = actionScore + artScore;
 		
 		//¸‚«
-		string sactionScore = "ART:" + artScore.ToString();
-		GUI.Label ( iP4toLiquid(new Rect( 219, 252, 270, 80 )),sactionScore, textStyleWhite32 );
+		string sartScore = "ART:" + artScore.ToString();
+		GUI.Label ( iP4toLiquid(new Rect( 219, 252, 270, 80 )),sartScore, textStyleWhite32 );
 		
 		//“Z
-		string sartScore = "TEC:" + actionScore.ToString();
-		GUI.Label ( iP4toLiquid(new Rect( 219, 304, 270, 80 )),sartScore, textStyleWhite32 );
+		string sactionScore = "TEC:" + actionScore.ToString();
+		GUI.Label ( iP4toLiquid(new Rect( 219, 304, 270, 80 )),sactionScore, textStyleWhite32 );
 		
 		//‡Œv
 		string sallScore = "ALL:" + allScore.ToString();
@@ -227,7 +227,6 @@ public class MenuGUI : MonoBehaviour {
 	}
 	
 	void ShowReplayResult( int replayCounter ){
-		int frameNum = replayCounter;
 		int allScore = 0;
 		int actionScore = 0;
 		
@@ -240,7 +239,7 @@ public class MenuGUI : MonoBehaviour {
 			scoreLevel = 0;
 		}
 		int preScoreLevel = scoreLevel;
-		for(int cnt = 0; cnt < frameNum; cnt++ ){
+		for(int cnt = 0; cnt < replayCounter; cnt++ ){
 			foreach( ResultManager.Action action in ResultManager.frameScoreList[cnt].actionList ){
 				actionScore += action.score;
 				int posX = 80;
@@ -270,8 +269,8 @@ public class MenuGUI : MonoBehaviour {
 		}
 		
 		//¸‚«
-		string sactionScore = "ART:" + artScore.ToString();
-		GUI.Label ( iP4toLiquid(new Rect( 219, 610, 270, 80 )),sactionScore, textStyleWhite32 );
+		string sartScore = "ART:" + artScore.ToString();
+		GUI.Label ( iP4toLiquid(new Rect( 219, 610, 270, 80 )),sartScore, textStyleWhite32 );
 		
 		//‡Œv
 		string sallScore = "ALL:" + allScore.ToString();
@@ -280,19 +279,19 @@ public class MenuGUI : MonoBehaviour {
 	}
 
 	//iphone4åº§æ¨™ç³»â†’liquidåº§æ¨™ç³»ã¸
-	Rect iP4toLiquid ( Rect iPhone4Rayout){
+	Rect iP4toLiquid ( Rect iPhone4Layout){
 		//è§£åƒåº¦
 		float baseWidth = 640f;
 		float baseHeight = 960f;
 		//iphone4ä¸­å¤®
-		Vector2 iP4Pos = new Vector2( iPhone4Rayout.x + iPhone4Rayout.width/2, iPhone4Rayout.y + iPhone4Rayout.height/2);
+		Vector2 iP4Pos = new Vector2( iPhone4Layout.x + iPhone4Layout.width/2, iPhone4Layout.y + iPhone4Layout.height/2);
 		//æ¯çŽ‡
 		Vector2 prate = new Vector2( iP4Pos.x/baseWidth, iP4Pos.y/baseHeight);
 		//æ–°ä»¶é«˜ã•
-		float posX = width*prate.x - iPhone4Rayout.width/2;
-		float posY = height*prate.y - iPhone4Rayout.height/2;
+		float posX = width*prate.x - iPhone4Layout.width/2;
+		float posY = height*prate.y - iPhone4Layout.height/2;
 		//æ–°rect
-		Rect liqRayout = new Rect(posX,posY,iPhone4Rayout.width,iPhone4Rayout.height);
-		return liqRayout;
+		Rect liqLayout = new Rect(posX,posY,iPhone4Layout.width,iPhone4Layout.height);
+		return liqLayout;
 	}
 }
