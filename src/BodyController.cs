@@ -43,7 +43,7 @@ public class BodyController : MonoBehaviour {
     //hand release
     private const float releaseOffsetRangeHigh = 0.0f;
     /// <summary>
-    /// Release band relative to tetubou: y above tetubou.y - 0.3 and below tetubou.y. With tetubou
+    /// Release band relative to tetsubou: y above tetsubou.y - 0.3 and below tetsubou.y. With tetsubou
     /// at y=2, release happens for 1.7 &lt; y &lt; 2.
     /// </summary>
     private const float releaseOffsetRangeLow = -0.3f;
@@ -86,7 +86,7 @@ public class BodyController : MonoBehaviour {
     SceneManager sceneManager;
     CameraController cameraController;
     List<ReplayData> replayDataList;
-    private GameObject tetubou;
+    private GameObject tetsubou;
     private Vibrator vibrator;
 
     //============================================
@@ -115,7 +115,7 @@ public class BodyController : MonoBehaviour {
         sceneManager = mainCamera.GetComponent<SceneManager>();
         cameraController = mainCamera.GetComponent<CameraController>();
 
-        tetubou = GameObject.Find("tetsubou");
+        tetsubou = GameObject.Find("tetsubou");
 
         defaultPosition = transform.position;
 
@@ -179,10 +179,10 @@ public class BodyController : MonoBehaviour {
                 preHeight = height;
             }else{
                 // Release waits for both a ReleaseHand() request and the band check. The body must
-                // also be at z less than tetubou's z.
+                // also be at z less than tetsubou's z.
                 if (isReleaseHand){
-                    Vector3 offset = tetubou.transform.position;
-                    if (transform.position.y > releaseOffsetRangeLow + offset.y && transform.position.y < 0 + offset.y){
+                    Vector3 offset = tetsubou.transform.position;
+                    if (transform.position.y > releaseOffsetRangeLow + offset.y && transform.position.y < releaseOffsetRangeHigh + offset.y){
                         if (transform.position.z < offset.z){
                             ReleaseHandCore();
                         }
@@ -220,7 +220,7 @@ public class BodyController : MonoBehaviour {
     void OnCollisionEnter(Collision collision) {
         // Tilt control is cleared first, so only the first collision of a flight is handled.
         if (isGyroControll){
-            StopGyrocontroll();
+            StopGyroControll();
             // The SpringJoint added here, or its absence, decides success after the wait.
             CastFootRay();
 
@@ -302,7 +302,7 @@ public class BodyController : MonoBehaviour {
     }
 
     //モバイルコントロールストップ
-    void StopGyrocontroll(){
+    void StopGyroControll(){
         isGyroControll = false;
     }
 
@@ -462,32 +462,26 @@ public class BodyController : MonoBehaviour {
         print(str.Length);
 
         using (ZipFile zip = new ZipFile()){
-            using (MemoryStream m = new MemoryStream()){
-                m.Position = 0;
-                byte[] s = System.Text.Encoding.ASCII.GetBytes (str);
-                ZipEntry e =zip.AddEntry("entry", s);
+            zip.AddEntry("entry", System.Text.Encoding.ASCII.GetBytes (str));
 
-                using (MemoryStream m2 = new MemoryStream()){
-                    zip.Save(m2);
+            using (MemoryStream zipStream = new MemoryStream()){
+                zip.Save(zipStream);
 
-                    print(m2.Length);
-                    m2.Position = 0;
+                print(zipStream.Length);
+                zipStream.Position = 0;
 
-                    using (ZipFile zip2 = ZipFile.Read(m2)){
-                        ZipEntry e2 = zip2["entry"];
-                        using (MemoryStream m3 = new MemoryStream()){
-                            e2.Extract(m3);
+                using (ZipFile zip2 = ZipFile.Read(zipStream)){
+                    using (MemoryStream entryStream = new MemoryStream()){
+                        zip2["entry"].Extract(entryStream);
 
-                            m3.Position = 0;
-                            var streamReader = new System.IO.StreamReader(m3);
-                            var temp2 = streamReader.ReadToEnd();
-                            print(temp2);
-                        }
+                        entryStream.Position = 0;
+                        var streamReader = new StreamReader(entryStream);
+                        print(streamReader.ReadToEnd());
                     }
                 }
             }
         }
 
-        var output = JsonReader.Deserialize<ReplayData[]>(str);
+        JsonReader.Deserialize<ReplayData[]>(str);
     }
 }
