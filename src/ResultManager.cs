@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using JsonFx.Json;
 using System;
 using UnityEngine;
 using System.Text;
@@ -348,8 +347,6 @@ public class ResultManager : MonoBehaviour {
 
 		// Assigns the static field. The local list of the same name shadows it until this line.
 		ResultManager.actionList = actionList;
-
-		string output = JsonWriter.Serialize(ResultManager.actionList);
 		
 	}
 	
@@ -387,15 +384,15 @@ public class ResultManager : MonoBehaviour {
 			// previous one. The first frame is measured from identity. For example, a turn of 12.7
 			// degrees scores 12.
 			float angle = Quaternion.Angle( rotate,preRotation);
-			int itemp = (int)Mathf.Abs(angle);
+			int moveScore = (int)Mathf.Abs(angle);
 			// Frames without gyro control score 0, but they still update preRotation. This way the
 			// next gyro frame does not score the jump since then.
 			if( data.isGyroControll == false ){
-				itemp = 0;
+				moveScore = 0;
 			}
 			preRotation = rotate;
 			FrameScore frameScore = new FrameScore();
-			frameScore.moveScore = itemp;
+			frameScore.moveScore = moveScore;
 			frameScore.actionList = new List<Action>();
 			frameScoreList.Add( frameScore );
 		}
@@ -404,7 +401,6 @@ public class ResultManager : MonoBehaviour {
 		
 		CalcAction(checkList);
 		
-		int frameNum = 0;
 		foreach( FrameScore frameScore in frameScoreList ){
 			score += frameScore.moveScore;
 			if( frameScore.actionList.Count > 0 ){
@@ -413,7 +409,6 @@ public class ResultManager : MonoBehaviour {
 				}
 				
 			}
-			frameNum++;
 		}
 
 	}
@@ -448,12 +443,12 @@ public class ResultManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Checks which of the six face normals points most nearly down and which points most nearly
+	/// Checks which of the six face normals points most nearly up and which points most nearly
 	/// along -z. Sides are numbered 1 to 6 by their order in diceStateList. A side is 0 when no
 	/// face is within about 25 degrees, since the dot product must be above 0.9.
 	/// </summary>
 	public static DiceState CalcDiceStateCore(Quaternion rotation){
-		Vector3 up = new Vector3(0,-1,0);
+		Vector3 down = new Vector3(0,-1,0);
 		Vector3 forward = new Vector3(0,0,1);
 		float yThreshold = 0.9f;
 		float zThreshold = 0.9f;
@@ -462,7 +457,7 @@ public class ResultManager : MonoBehaviour {
 		for( int i=0;i < 6; i++ ){
 			Vector3 v = rotation * diceStateList[i];
 			v.Normalize();
-			float vy= -Vector3.Dot(v,up);
+			float vy= -Vector3.Dot(v,down);
 			float vz= -Vector3.Dot(v,forward);
 			
 			if( vy > yThreshold ){
@@ -499,9 +494,8 @@ public class ResultManager : MonoBehaviour {
 						dice.frame = frameNum;
 						checkList.Add ( dice );
 					}else{
-						int idx = checkList.Count;
-						DiceState diceTemp = checkList[idx-1];
-						if( diceTemp.y_side != dice.y_side || diceTemp.z_side != dice.z_side){
+						DiceState lastDice = checkList[checkList.Count-1];
+						if( lastDice.y_side != dice.y_side || lastDice.z_side != dice.z_side){
 							dice.frame = frameNum;
 							checkList.Add ( dice );
 						}
