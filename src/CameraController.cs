@@ -117,7 +117,7 @@ public class CameraController : MonoBehaviour {
                 }
             }
 
-            Vector3 up = new Vector3(0,1,0);
+            Vector3 up = Vector3.up;
             if (status == SceneManager.Status.Action || status == SceneManager.Status.Result){
                 // Roll is relative to the phone attitude captured in StartFollow.
                 Quaternion offsetRotation = Quaternion.Inverse(targetStartRotation) * InputRotation();

@@ -11,7 +11,7 @@ public class ShadowController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		Vector4 temp = body.transform.position;
+		Vector3 temp = body.transform.position;
 
 		// Keeps the shadow just above y = 0, following the x and z of shadow_dummy. This avoids
 		// z-fighting with the floor.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's math types (Vector2, Vector3, Vector4, Quaternion, Mathf, Rect, Color,
+// Stand-in for Unity's math types (Vector2, Vector3, Quaternion, Mathf, Rect, Color,
 // TextAnchor): only what the scripts use, handed on to System.Numerics.
 using System;
 using N = System.Numerics;
@@ -62,16 +62,6 @@ namespace UnityEngine {
             N.Vector3 direction = from * (MathF.Sin((1 - t) * angle) / sin) + to * (MathF.Sin(t * angle) / sin);
             return new Vector3(direction * (lengthA + (lengthB - lengthA) * t));
         }
-    }
-
-    public struct Vector4 {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
-
-        public static implicit operator Vector4(Vector3 v) => new Vector4 { x = v.x, y = v.y, z = v.z };
-        public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
     }
 
     public struct Quaternion {
