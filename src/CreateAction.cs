@@ -83,11 +83,9 @@ public class CreateAction : MonoBehaviour {
         timer += Time.deltaTime;
         if (timer > timerMax){
             timer = 0.0f;
-            if (actionCount > 1){
-                // The modulus keeps actionCounter + 1 inside the valid entries. With 4 entries,
-                // steps go 0→1, 1→2, 2→3, then back to 0.
-                actionCounter = (actionCounter + 1) % (actionCount - 1);
-            }
+            // The modulus keeps actionCounter + 1 inside the valid entries. With 4 entries,
+            // steps go 0→1, 1→2, 2→3, then back to 0.
+            actionCounter = (actionCounter + 1) % (actionCount - 1);
         }
     }
 
